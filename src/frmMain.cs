@@ -1,0 +1,12 @@
+using System.Windows.Forms;
+
+namespace NetUtil
+{
+    public partial class frmMain : Form
+    {
+        public frmMain()
+        {
+            InitializeComponent();
+        }
+    }
+}
