@@ -100,7 +100,6 @@ namespace NetUtil
                     sb.AppendFormat("{0}\\{1}{2}{3}LogFile.txt", AppDir, DateTime.Now.Year.ToString(), DateTime.Now.Month.ToString().PadLeft(2, '0'), DateTime.Now.Day.ToString().PadLeft(2, '0'));
 
                     System.Text.StringBuilder writeStr = new System.Text.StringBuilder();
-                    writeStr.Length = 0;
 
                     if (ret == true)
                     {
@@ -137,7 +136,7 @@ namespace NetUtil
             }
             catch (Exception ex)
             {
-                System.Windows.Forms.MessageBox.Show("原因不明のエラーが発生しました。:" + ex.Message.ToString());
+                System.Windows.Forms.MessageBox.Show("原因不明のエラーが発生しました。:" + ex.Message);
             }
             finally
             {
